@@ -146,6 +146,8 @@ public class BurnUpBehavior : MonoBehaviour
         // The z launch speed is ten times the z offset from the trigger, so leaving on the far
         // side throws the player further that way.
         Vector3 playerJump = new Vector3(0, playerScript.jumpHeight / 2, tempPos.z * 10);
+        // y and z are still relative to the trigger; its position puts them back in the world.
+        tempPos += new Vector3(0, other.transform.position.y, other.transform.position.z);
 
         // The player must be active before being moved and given velocity, which is why
         // SetActive(true) comes first.

@@ -39,8 +39,10 @@ public class GameManager : MonoBehaviour
         currentCharcoalText.text = currentCharcoal.ToString();
         if(currentBigCharcoals == goalBigCharcoals)
         {
-            // Goes back to scene 0 once the goal is met; a goal of 0 does this on the first frame.
+            // Goes back to scene 0 once the goal is met, then stops so the load is asked for only
+            // once; a goal of 0 does this on the first frame.
             SceneManager.LoadSceneAsync(0);
+            enabled = false;
         }
     }
     private GameObject BigCharcoalInstance()

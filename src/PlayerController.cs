@@ -112,7 +112,7 @@ public class PlayerController : MonoBehaviour {
         // disables dashing; a second touch before landing respawns them.
         if (other.gameObject.CompareTag("Water")&&!justHit)
         {
-            Instantiate(smokeEmitter, transform.position, new Quaternion(0, 0, 0, 0));
+            Instantiate(smokeEmitter, transform.position, Quaternion.identity);
             jumps = 1;
             canDash = false;
             Vector3 playerJump = new Vector3(myRb.velocity.x / 5, jumpHeight, myRb.velocity.z / 5);
@@ -121,7 +121,7 @@ public class PlayerController : MonoBehaviour {
         }
         else if (other.gameObject.CompareTag("Water"))
         {
-            Instantiate(smokeEmitter, transform.position, new Quaternion(0, 0, 0, 0));
+            Instantiate(smokeEmitter, transform.position, Quaternion.identity);
             // Spawnpoint is called by name, so renaming the method breaks this silently.
             Invoke("Spawnpoint", 0.5f);
         }

@@ -32,7 +32,7 @@ public class RoombaController : MonoBehaviour
     {
         // Die runs every frame from the third hit until Explode removes the object five seconds
         // later.
-        if (health == 0)
+        if (health <= 0)
         {
             Die();
         }

@@ -54,7 +54,7 @@ public class SparkBehavior : MonoBehaviour
             Vector3 pos = Vector3.MoveTowards(transform.position, leftFrom, speed * Time.deltaTime);
             rb.MovePosition(pos);
         }
-        else if (transform.position != targets[current].position)
+        else if (current >= 0 && transform.position != targets[current].position)
         {
             Vector3 pos = Vector3.MoveTowards(transform.position, targets[current].position, speed * Time.deltaTime);
             rb.MovePosition(pos);
@@ -66,7 +66,7 @@ public class SparkBehavior : MonoBehaviour
             {
                 leftFuseBox = true;
                 // The C# remainder keeps the sign, so stepping back from 0 gives -1, which the
-                // first branch treats as returning to leftFrom.
+                // first branch treats as returning to leftFrom; there it steps on as at a target.
                 current = (current - 1) % targets.Length;
                 Debug.Log("Current Target: " + current);
             }

@@ -58,8 +58,8 @@ public class WoodBehaviour : MonoBehaviour
 
 
 
-        // The shader gets the health value each frame, set before the clamp below.
-        myRend.material.SetFloat("_Visibility", currentHealth);
+        // The shader gets the health value each frame, kept in 0..1 as the clamp below does.
+        myRend.material.SetFloat("_Visibility", Mathf.Clamp(currentHealth, 0, 1));
 
         //Clamp health bar to prevent error
         if (currentHealth < 0f )

@@ -58,9 +58,12 @@ public class LevelTests : SceneTest
         Assert.Null(holder.GetChild(1).GetComponent<Image>().sprite);
         Run(2 * dt);
         Assert.Equal(-1, SceneManager.GetActiveScene().buildIndex);
+        int loads = 0;
+        SceneManager.sceneLoaded += (scene, mode) => loads++;
         manager.GetBigCoal();
-        Run(2 * dt);
+        Run(4 * dt);
         Assert.Equal(0, SceneManager.GetActiveScene().buildIndex);
+        Assert.Equal(1, loads);
     }
 
     [Fact]

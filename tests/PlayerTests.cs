@@ -232,6 +232,7 @@ public class PlayerTests : SceneTest
         Input.axes["Vertical"] = -1;
         RunUntil(() => spark.transform.position == sparkBehavior.targets[0].position);
         RunUntil(() => spark.transform.position == leftFrom);
+        Run(dt);
         spark.SendMessage("OnTriggerEnter", startCollider);
         Assert.True(player.gameObject.activeSelf);
         Assert.False(spark.activeSelf);
@@ -275,7 +276,7 @@ public class PlayerTests : SceneTest
         form.SendMessage("OnTriggerExit", trigger.AddComponent<BoxCollider>());
         Assert.True(player.gameObject.activeSelf);
         Assert.False(form.activeSelf);
-        Assert.Equal(new Vector3(3, 17, 3), player.transform.position);
+        Assert.Equal(new Vector3(3, 18, 1), player.transform.position);
         Assert.Equal(new Vector3(0, player.jumpHeight / 2, 30), player.GetComponent<Rigidbody>().velocity);
     }
 }
