@@ -26,7 +26,7 @@ public class CameraBehavior : MonoBehaviour
         Camera = transform.Find("Main Camera").gameObject;
 
         // The starting local (y, z) of the camera becomes the near limit of the scroll zoom.
-        minDistance = new Vector3(Camera.transform.localPosition.y, Camera.transform.localPosition.z);
+        minDistance = new Vector2(Camera.transform.localPosition.y, Camera.transform.localPosition.z);
     }
 
     // Update is called once per frame
