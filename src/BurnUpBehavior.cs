@@ -108,8 +108,7 @@ public class BurnUpBehavior : MonoBehaviour
     }
     private float Acceleration(float accelFactor, float axisState)
     {
-        float currentState = axisState;
-        switch (currentState)
+        switch (axisState)
         {
             case 1:
 
@@ -151,8 +150,6 @@ public class BurnUpBehavior : MonoBehaviour
 
         // The player must be active before being moved and given velocity, which is why
         // SetActive(true) comes first.
-        player.gameObject.transform.position = tempPos;
-        
         player.gameObject.transform.position = tempPos;
         rbplayer.velocity = playerJump;
 

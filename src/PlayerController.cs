@@ -301,8 +301,7 @@ public class PlayerController : MonoBehaviour {
     }
 
     private float AxisKey(float axis, float axisState) {
-        float currentState = axisState;
-        switch (currentState) {
+        switch (axisState) {
             case 0:
                 if (axis >= 1 || axis <= -1) {
                     axisState = 1;
@@ -325,8 +324,7 @@ public class PlayerController : MonoBehaviour {
 
 
     private float Acceleration(float accelFactor, float axisState) {
-        float currentState = axisState;
-        switch (currentState) {
+        switch (axisState) {
             case 1:
                 
                 accelFactor += Time.deltaTime * acceleration;
